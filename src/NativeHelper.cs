@@ -1,0 +1,198 @@
+public class NativeHelper
+{
+    public static void OnWeChatLogin()
+    {
+    }
+
+    public static void OnWechatShare(string url, string title, string content, string icon)
+    {
+    }
+
+    public static void checkSaveApkPermission()
+    {
+    }
+
+    public static void RefreshTaskList(string data)
+    {
+    }
+
+    public static void exitDownloadPage(string taskID)
+    {
+    }
+
+    public static void CheckApplicationStatus(string packageName, string taskID, string url, string appName)
+    {
+    }
+
+    public static void OnWeShareImage(string url)
+    {
+    }
+
+    public static void OnGetDeviceInfo()
+    {
+    }
+
+    public static void OnReportDeviceInfo()
+    {
+    }
+
+    public static void OnRequestPermission()
+    {
+    }
+
+    public static void OnRequestAdInit()
+    {
+    }
+
+    public static void OnShowRewardVideo()
+    {
+    }
+
+    public static void OnShowFullScreenVideo()
+    {
+    }
+
+    public static void OnShowActiveTixian()
+    {
+    }
+
+    public static void showDrawer()
+    {
+    }
+
+    public static void openMokuActivity()
+    {
+    }
+
+    public static void showShanHuActivity()
+    {
+    }
+
+    public static void OnShowInsertVideo()
+    {
+    }
+
+    public static void OnShowBanner(bool isShow = false)
+    {
+    }
+
+    public static void OnShowNativeBanner(bool isShow = false)
+    {
+    }
+
+    public static void OnShowBottomBanner(bool isShow, int index = 0, bool trueShow = false)
+    {
+    }
+
+    public static void OnShowTenSecondsDialog(int maxS, int swS, int type)
+    {
+    }
+
+    /// <summary>
+    /// Shows an interactive ad chosen by position in a server-supplied list.
+    /// </summary>
+    public static void OnShowInteractiveAD(int index)
+    {
+        InteractiveAdRequest request = new InteractiveAdRequest();
+        // The index picks which entry of the server-supplied ad list is shown once the list
+        // response arrives.
+        request.index = index;
+    }
+
+    [System.Serializable]
+    private sealed class LoginHandlers
+    {
+        /// <summary>
+        /// One shared instance serves every login handler.
+        /// </summary>
+        public static readonly LoginHandlers Instance = new LoginHandlers();
+
+        public static System.Action CachedSetLoggedInA;
+
+        public static System.Action CachedIgnoreA;
+
+        public static System.Action CachedIgnoreB;
+
+        public static System.Action CachedSetLoggedInB;
+
+        public static System.Action CachedSetLoggedInC;
+
+        public static System.Action CachedSetLoggedInD;
+
+        public static System.Action CachedSetLoggedInE;
+
+        public LoginHandlers()
+        {
+        }
+
+        internal void SetLoggedInA()
+        {
+            // A value of 1 marks the user as logged in. The SetLoggedIn variants all set the same
+            // flag, and the Ignore variants do nothing.
+            Singleton<ApplicationData>.Instance.isLogin = 1;
+        }
+
+        internal void IgnoreA()
+        {
+        }
+
+        internal void IgnoreB()
+        {
+        }
+
+        internal void SetLoggedInB()
+        {
+            Singleton<ApplicationData>.Instance.isLogin = 1;
+        }
+
+        internal void SetLoggedInC()
+        {
+            Singleton<ApplicationData>.Instance.isLogin = 1;
+        }
+
+        internal void SetLoggedInD()
+        {
+            Singleton<ApplicationData>.Instance.isLogin = 1;
+        }
+
+        internal void SetLoggedInE()
+        {
+            Singleton<ApplicationData>.Instance.isLogin = 1;
+        }
+    }
+
+    private sealed class InteractiveAdRequest
+    {
+        public int index;
+
+        public InteractiveAdRequest()
+        {
+        }
+
+        internal void OnAdListResponse(APIRequest apiRequest, bool isSuccess, string responseText)
+        {
+            // On failure only an error is logged, and no ad is shown.
+            if (isSuccess)
+            {
+                // The response body is expected to be JSON whose "data" field is the ad list.
+                var adList = SimpleJSON.JSON.Parse(responseText)["data"];
+                // index must fall inside the server's "data" list. The casts to string take the
+                // "url" and "title" fields of the chosen entry.
+                var url = (string)adList[index]["url"];
+                var title = (string)adList[index]["title"];
+
+                // Builds the Java class name from the app package, so ControlManager must sit
+                // under "<package>.control" on the Android side. The bool returned by
+                // showInteractiveAD is not used.
+                new UnityEngine.AndroidJavaObject(ApplicationData.packageName + ".control.ControlManager").CallStatic<bool>("showInteractiveAD", new object[] {
+                    url,
+                    title
+                });
+            }
+            else
+            {
+                UnityEngine.Debug.LogError("APIRquest Error");
+            }
+        }
+    }
+}
