@@ -21,6 +21,7 @@ public class HomeScene : MonoBehaviour
 
     void Start()
     {
+        OnCheck();
         slider = transform.Find("Slider").GetComponent<Slider>();
         text = transform.Find("Slider/Text").GetComponent<Text>();
         // The slider is tweened from its current value to 1 over 2 seconds; the scene switch waits

@@ -2,90 +2,112 @@ public class NativeHelper
 {
     public static void OnWeChatLogin()
     {
+        CallControlManager("weChatLogin");
     }
 
     public static void OnWechatShare(string url, string title, string content, string icon)
     {
+        CallControlManager("wechatShare", url, title, content, icon);
     }
 
     public static void checkSaveApkPermission()
     {
+        CallControlManager("checkSaveApkPermission");
     }
 
     public static void RefreshTaskList(string data)
     {
+        CallControlManager("refreshTaskList", data);
     }
 
     public static void exitDownloadPage(string taskID)
     {
+        CallControlManager("exitDownloadPage", taskID);
     }
 
     public static void CheckApplicationStatus(string packageName, string taskID, string url, string appName)
     {
+        CallControlManager("checkApplicationStatus", packageName, taskID, url, appName);
     }
 
     public static void OnWeShareImage(string url)
     {
+        CallControlManager("weShareImage", url);
     }
 
     public static void OnGetDeviceInfo()
     {
+        CallControlManager("getDeviceInfo");
     }
 
     public static void OnReportDeviceInfo()
     {
+        CallControlManager("reportDeviceInfo");
     }
 
     public static void OnRequestPermission()
     {
+        CallControlManager("requestPermission");
     }
 
     public static void OnRequestAdInit()
     {
+        CallControlManager("requestAdInit");
     }
 
     public static void OnShowRewardVideo()
     {
+        CallControlManager("showRewardVideo");
     }
 
     public static void OnShowFullScreenVideo()
     {
+        CallControlManager("showFullScreenVideo");
     }
 
     public static void OnShowActiveTixian()
     {
+        CallControlManager("showActiveTixian");
     }
 
     public static void showDrawer()
     {
+        CallControlManager("showDrawer");
     }
 
     public static void openMokuActivity()
     {
+        CallControlManager("openMokuActivity");
     }
 
     public static void showShanHuActivity()
     {
+        CallControlManager("showShanHuActivity");
     }
 
     public static void OnShowInsertVideo()
     {
+        CallControlManager("showInsertVideo");
     }
 
     public static void OnShowBanner(bool isShow = false)
     {
+        CallControlManager("showBanner", isShow);
     }
 
     public static void OnShowNativeBanner(bool isShow = false)
     {
+        CallControlManager("showNativeBanner", isShow);
     }
 
     public static void OnShowBottomBanner(bool isShow, int index = 0, bool trueShow = false)
     {
+        CallControlManager("showBottomBanner", isShow, index, trueShow);
     }
 
     public static void OnShowTenSecondsDialog(int maxS, int swS, int type)
     {
+        CallControlManager("showTenSecondsDialog", maxS, swS, type);
     }
 
     /// <summary>
@@ -97,6 +119,17 @@ public class NativeHelper
         // The index picks which entry of the server-supplied ad list is shown once the list
         // response arrives.
         request.index = index;
+        var param = new System.Collections.Generic.Dictionary<string, string>();
+        param.Add("uid", Singleton<ApplicationData>.Instance.UID);
+        APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "core/ad_list", param, request.OnAdListResponse);
+    }
+
+    /// <summary>
+    /// Calls the Android side's ControlManager, which sits under the app's package.
+    /// </summary>
+    private static void CallControlManager(string methodName, params object[] args)
+    {
+        new UnityEngine.AndroidJavaObject(ApplicationData.packageName + ".control.ControlManager").CallStatic(methodName, args);
     }
 
     [System.Serializable]

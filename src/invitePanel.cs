@@ -316,7 +316,7 @@ public class invitePanel : MonoBehaviour
         MonoSingleton<AudioManager>.Instance.PlayEffectAudio("click");
         // No request is sent unless the known balance is above 0.3; a balance of exactly 0.3 is
         // still refused.
-        if (count <= 0.3)
+        if (count <= 0.3f)
         {
             MonoSingleton<DialogPanel>.Instance.showDialog("满0.3元可提现，秒到账");
             return;
