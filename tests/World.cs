@@ -17,7 +17,7 @@ using Xunit;
 /// </summary>
 public abstract class World
 {
-    private static readonly string data = Directory.CreateTempSubdirectory("game-replies").FullName;
+    protected static readonly string Data = Directory.CreateTempSubdirectory("game-replies").FullName;
     private static readonly StringWriter output = new StringWriter();
 
     static World()
@@ -26,7 +26,7 @@ public abstract class World
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        GameServer.Start(data, port);
+        GameServer.Start(Data, port);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
         Console.SetOut(TextWriter.Synchronized(output));
         Player.BuildScene = Scenes.Build;
@@ -37,8 +37,8 @@ public abstract class World
         // The last test's scene goes, and its late replies land before this test starts.
         SceneManager.LoadScene("none");
         Settle();
-        Directory.Delete(data, true);
-        Directory.CreateDirectory(data);
+        Directory.Delete(Data, true);
+        Directory.CreateDirectory(Data);
         lock (output)
         {
             output.GetStringBuilder().Clear();
@@ -63,7 +63,7 @@ public abstract class World
 
     protected static void Reply(string path, string json)
     {
-        string file = Path.Combine(data, path + ".json");
+        string file = Path.Combine(Data, path + ".json");
         Directory.CreateDirectory(Path.GetDirectoryName(file));
         if (json == null)
         {
