@@ -1,3 +1,7 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +42,10 @@ public class HomeTests : World
             Assert.False(Shown("home/" + button), button);
         }
         Assert.False(Find("home/man/Image").GetComponent<Animation>().isPlaying);
+        int asked = Regex.Matches(Output, "GET /core/info").Count;
+        EventManager.Instance.Send("RefreshInfo");
+        Settle();
+        Assert.Equal(asked + 1, Regex.Matches(Output, "GET /core/info").Count);
     }
 
     [Fact]
@@ -132,7 +140,8 @@ public class HomeTests : World
         Click("home/getBtn");
         Settle();
         Assert.Contains("Android showRewardVideo()", Output);
-        Assert.Contains("/video/in?uid=u1&type=12&online_time=", Output);
+        Match code = Regex.Match(Output, "type=12&online_time=[0-9]+&kill_pass=0&code=[0-9]{6}([0-9a-f]{32})([0-9]{2})");
+        Assert.Equal(Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes("sb12" + code.Groups[2].Value + "u1"))), code.Groups[1].Value);
         Assert.Equal("ok", DialogText);
         Assert.True(Output.LastIndexOf("GET /core/info") > Output.IndexOf("GET /core/ling"));
     }
