@@ -39,9 +39,9 @@ while ((line = Console.ReadLine()) != null)
         case "show" when argument == "":
             foreach (string root in new[] { "Canvas", "DialogPanel" })
             {
-                if (GameObject.Find(root) is object)
+                if (GameObject.Find(root) is GameObject found)
                 {
-                    Show(GameObject.Find(root).transform, "");
+                    Show(found.transform, "");
                 }
             }
             break;

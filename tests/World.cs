@@ -20,6 +20,9 @@ public abstract class World
     protected static readonly string Data = Directory.CreateTempSubdirectory("game-replies").FullName;
     private static readonly StringWriter output = new StringWriter();
 
+    // The console writes under this writer's own lock, so reads take the same one.
+    private static readonly TextWriter console = TextWriter.Synchronized(output);
+
     static World()
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -28,7 +31,7 @@ public abstract class World
         probe.Stop();
         GameServer.Start(Data, port);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
-        Console.SetOut(TextWriter.Synchronized(output));
+        Console.SetOut(console);
         Player.BuildScene = Scenes.Build;
     }
 
@@ -39,7 +42,7 @@ public abstract class World
         Settle();
         Directory.Delete(Data, true);
         Directory.CreateDirectory(Data);
-        lock (output)
+        lock (console)
         {
             output.GetStringBuilder().Clear();
         }
@@ -52,7 +55,7 @@ public abstract class World
     {
         get
         {
-            lock (output)
+            lock (console)
             {
                 return output.ToString();
             }
@@ -102,11 +105,6 @@ public abstract class World
             Thread.Sleep(2);
         }
         while (BestHTTP.HTTPRequest.inFlight > 0 || !Player.Idle);
-    }
-
-    protected static void Sent(string request)
-    {
-        Until(() => Output.Contains(request));
     }
 
     protected static Transform Find(string path)
