@@ -7,7 +7,9 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    private static readonly string[] Panels = { "finish", "continue", "practicePanel", "tixianPanel", "everyDayRedBagPanel", "signPanel", "tenRedBagPanel", "manybagPanel" };
+    private static readonly string[] Panels = { "finish", "continue", "practicePanel", "tixianPanel", "everyDayRedBagPanel", "signPanel", "tenRedBagPanel", "manybagPanel",
+        "game/passBag", "game/passBag1", "game/lose", "game/leiji", "game/continue", "game/finish", "game/errorPanel",
+        "home/firstBag", "invitePanel/rule", "invitePanel/team", "invitePanel/record" };
 
     public static void Build(string name)
     {
