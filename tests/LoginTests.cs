@@ -7,7 +7,6 @@ public class LoginTests : World
     public void PlayOpensHome()
     {
         Load("main");
-        Player.RunFrame(0);
         Click("login/Login");
         Assert.False(Shown("login"));
         Assert.True(Shown("home"));
@@ -19,13 +18,11 @@ public class LoginTests : World
     {
         ApplicationData.Instance.Check = 1;
         Load("main");
-        Player.RunFrame(0);
         Assert.False(Shown("login/wxLogin"));
         Assert.Equal(-370, Find("login/Login").localPosition.y);
 
         ApplicationData.Instance.Check = 0;
         Load("main");
-        Player.RunFrame(0);
         Assert.True(Shown("login/wxLogin"));
         Assert.True(Shown("login/Login"));
         Assert.Equal(-527.5f, Find("login/Login").localPosition.y);
@@ -35,7 +32,6 @@ public class LoginTests : World
     public void TermsAndPrivacyOpenTheirUrls()
     {
         Load("main");
-        Player.RunFrame(0);
         Click("login/btn1");
         Click("login/btn2");
         Assert.Contains("OpenURL http://apigame.example/xiaoxiaole_az/web/fuwutiaokuan?", Output);
@@ -47,7 +43,6 @@ public class LoginTests : World
     {
         Reply("login/uid", "{\"uid\": \"w7\"}");
         Load("main");
-        Player.RunFrame(0);
         Click("login/wxLogin");
         Until(() => ApplicationData.Instance.isLogin == 1);
         Assert.Equal("w7", ApplicationData.Instance.UID);

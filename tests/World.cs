@@ -78,9 +78,11 @@ public abstract class World
         }
     }
 
+    /// <summary>Builds the scene at a frame's end, then runs its first frame, where its scripts start.</summary>
     protected static void Load(string scene)
     {
         SceneManager.LoadScene(scene);
+        Player.RunFrame(0);
         Player.RunFrame(0);
     }
 
@@ -140,7 +142,6 @@ public abstract class World
         ApplicationData.Instance.Check = check;
         Reply("login/uid", "{\"uid\": \"u1\"}");
         Load("main");
-        Player.RunFrame(0);
         Click("login/Login");
         Settle();
     }
