@@ -357,6 +357,7 @@ public class GamePanel : MonoBehaviour
     void OnShowPassBag1()
     {
         AudioManager.Instance.PlayEffectAudio("bag");
+        passBagTrans1.GetChild(5).transform.DOKill();
         passBagTrans1.GetChild(5).transform.DOScale(1.1f, 0.8f).SetLoops(-1);
         passBagTrans1.GetChild(5).GetComponent<Image>().sprite = passbagBtnSpr[0];
         passBagTrans1.gameObject.SetActive(true);
@@ -411,6 +412,7 @@ public class GamePanel : MonoBehaviour
                             if (string.IsNullOrEmpty(passbagDoubleID))
                             {
                                 passBagTrans1.GetChild(5).GetChild(0).gameObject.SetActive(false);
+                                passBagTrans1.GetChild(5).transform.DOKill();
                                 passBagTrans1.GetChild(5).transform.DOScale(1, 0).SetLoops(-1);
                                 passBagTrans1.GetChild(5).GetComponent<Image>().sprite = passbagBtnSpr[2];
                                 passBagTrans1.GetChild(5).GetComponent<Button>().enabled = false;
@@ -426,6 +428,7 @@ public class GamePanel : MonoBehaviour
         }
         else
         {
+            passBagTrans1.GetChild(5).transform.DOKill();
             passBagTrans1.GetChild(5).transform.DOScale(1, 0).SetLoops(-1);
             passBagTrans1.GetChild(5).GetComponent<Button>().enabled = false;
             passBagTrans1.GetChild(5).GetComponent<Image>().sprite = passbagBtnSpr[2];
@@ -988,6 +991,7 @@ public class GamePanel : MonoBehaviour
                 Debug.LogError("APIRquest Error");
             }
         });
+        finishTrans.GetChild(0).GetComponent<Button>().onClick.RemoveAllListeners();
         finishTrans.GetChild(0).GetComponent<Button>().onClick.AddListener(() =>
         {
             finishTrans.gameObject.SetActive(false);
@@ -995,6 +999,7 @@ public class GamePanel : MonoBehaviour
             NativeHelper.OnShowNativeBanner(true);
             OnClickBackBtn();
         });
+        finishTrans.GetChild(1).GetChild(5).GetComponent<Button>().onClick.RemoveAllListeners();
         finishTrans.GetChild(1).GetChild(5).GetComponent<Button>().onClick.AddListener(OnClickShare);
     }
 

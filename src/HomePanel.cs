@@ -303,7 +303,7 @@ public class HomePanel : MonoBehaviour
                 }
                 else
                 {
-                    tipsTrans.gameObject.SetActive(value: false);
+                    tipsTrans.gameObject.SetActive(value: true);
                 }
             }
             else

@@ -129,7 +129,10 @@ public class NativeHelper
     /// </summary>
     private static void CallControlManager(string methodName, params object[] args)
     {
-        new UnityEngine.AndroidJavaObject(ApplicationData.packageName + ".control.ControlManager").CallStatic(methodName, args);
+        using (var controlManager = new UnityEngine.AndroidJavaObject(ApplicationData.packageName + ".control.ControlManager"))
+        {
+            controlManager.CallStatic(methodName, args);
+        }
     }
 
     [System.Serializable]
@@ -217,10 +220,13 @@ public class NativeHelper
                 // Builds the Java class name from the app package, so ControlManager must sit
                 // under "<package>.control" on the Android side. The bool returned by
                 // showInteractiveAD is not used.
-                new UnityEngine.AndroidJavaObject(ApplicationData.packageName + ".control.ControlManager").CallStatic<bool>("showInteractiveAD", new object[] {
-                    url,
-                    title
-                });
+                using (var controlManager = new UnityEngine.AndroidJavaObject(ApplicationData.packageName + ".control.ControlManager"))
+                {
+                    controlManager.CallStatic<bool>("showInteractiveAD", new object[] {
+                        url,
+                        title
+                    });
+                }
             }
             else
             {

@@ -64,6 +64,9 @@ public class invitePanel : MonoBehaviour
     /// </summary>
     private string lasttype;
 
+    /// <summary>Number of the latest friend-list request; the reply to an earlier one is dropped.</summary>
+    private int teamRequest;
+
     // Start is called before the first frame update
     void Start()
     {
@@ -374,8 +377,13 @@ public class invitePanel : MonoBehaviour
         Dictionary<string, string> param = new Dictionary<string, string>();
         param.Add("uid", Singleton<ApplicationData>.Instance.UID);
         param.Add("type", type);
+        int request = ++teamRequest;
         APIRequest.Create("").Send(HTTPMethods.Get, "share/share_list", param, (apiRequest, isSuccess, responseText) =>
         {
+            if (request != teamRequest)
+            {
+                return;
+            }
 
             if (isSuccess)
             {

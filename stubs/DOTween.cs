@@ -99,6 +99,11 @@ namespace DG.Tweening
             return paused.Count;
         }
 
+        internal static int Kill(Component target)
+        {
+            return tweens.RemoveAll(t => t.target == target);
+        }
+
         private void Update()
         {
             foreach (Tweener tween in tweens.ToList().Where(t => t.Step(Time.deltaTime)))
@@ -143,6 +148,11 @@ namespace DG.Tweening
         public static int DOPause(this Component target)
         {
             return TweenRunner.Pause(target);
+        }
+
+        public static int DOKill(this Component target)
+        {
+            return TweenRunner.Kill(target);
         }
     }
 

@@ -23,15 +23,17 @@ public class HomeTests : World
         Assert.Equal("00:01:29", TextOf("home/getBtn/time"));
         Assert.Equal("答到第5题后可提现哟~还差3题", TextOf("home/tips/tips"));
         Assert.Equal("2/5", TextOf("home/tips/bag/1"));
+        Assert.True(Shown("home/tips"));
         Assert.True(Shown("everyDayRedBagPanel"));
         Assert.True(Shown("home/practiceBtn") && Shown("home/getBtn") && Shown("home/manybagBtn"));
         Assert.True(Find("home/man/Image").GetComponent<Animation>().isPlaying);
         Assert.Contains("Android reportDeviceInfo()", Output);
 
-        Reply("core/info", Info.Replace("1500", "1600"));
+        Reply("core/info", Info.Replace("1500", "1600").Replace("\"is_five\": 1", "\"is_five\": 0"));
         EventManager.Instance.Send("RefreshInfo");
         Settle();
         Assert.StartsWith("1600", TextOf("home/avatar/count"));
+        Assert.False(Shown("home/tips"));
 
         OpenHome(1);
         Assert.Equal("Ann", TextOf("home/avatar/count"));
@@ -46,6 +48,24 @@ public class HomeTests : World
         EventManager.Instance.Send("RefreshInfo");
         Settle();
         Assert.Equal(asked + 1, Regex.Matches(Output, "GET /core/info").Count);
+    }
+
+    [Fact]
+    public void ProgressBagOpensTheWithdrawalOnceTheAnswersAreReached()
+    {
+        Reply("core/info", Info);
+        OpenHome(0);
+        Click("home/tips/bag");
+        Assert.False(Shown("tixianPanel"));
+        Reply("core/info", Info.Replace("\"five_curr\": 2", "\"five_curr\": 5"));
+        EventManager.Instance.Send("RefreshInfo");
+        Settle();
+        Assert.True(Shown("home/tips/bag/0"));
+        Click("home/tips/bag");
+        Settle();
+        Assert.True(Shown("tixianPanel"));
+        Assert.Contains("Android showInsertVideo()", Output);
+        Assert.Contains("GET /core/is_five?uid=u1", Output);
     }
 
     [Fact]
