@@ -1,7 +1,6 @@
 using SimpleJSON;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using DG.Tweening;
 public class GamePanel : MonoBehaviour

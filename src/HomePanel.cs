@@ -2,7 +2,6 @@ using BestHTTP;
 using DG.Tweening;
 using SimpleJSON;
 using System.Collections.Generic;
-using TDTK;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BestHTTP;
-using DG.Tweening;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
