@@ -27,7 +27,7 @@ public class GamePanel : MonoBehaviour
     bool isDou = false;
     int douTime;
     Transform tipstextTrans, errorPanelTrans;
-    Button Backbtn;
+    Button errorBackBtn;
     public Button close1,close2,close3,close4;
     private void Awake()
     {
@@ -41,7 +41,7 @@ public class GamePanel : MonoBehaviour
         questionText = transform.Find("broad/questionbg/question").GetComponent<Text>();
         tipstextTrans = transform.Find("passBag1/Text (2)");
         errorPanelTrans = transform.Find("errorPanel");
-        Backbtn = transform.Find("errorPanel/Image/Button").GetComponent<Button>();
+        errorBackBtn = transform.Find("errorPanel/Image/Button").GetComponent<Button>();
         optionTrans = transform.Find("broad/optionbg");
         passBagTrans = transform.Find("passBag");
         passBagTrans1 = transform.Find("passBag1");
@@ -51,7 +51,7 @@ public class GamePanel : MonoBehaviour
         finishTrans = transform.Find("finish");
         backBtn.onClick.AddListener(OnClickBackBtn);
         tixianBtn.onClick.AddListener(OnClickTixian);
-        Backbtn.onClick.AddListener(()=> {
+        errorBackBtn.onClick.AddListener(()=> {
             errorPanelTrans.gameObject.SetActive(false);
             OnClickBackBtn();
         });
@@ -115,13 +115,13 @@ public class GamePanel : MonoBehaviour
             close3.gameObject.SetActive(true);
         }
     }
-    void GetQuestion(string str = "1")
+    void GetQuestion(string isAddTi = "1")
     {
         NativeHelper.OnShowNativeBanner(false);
         NativeHelper.OnShowNativeBanner(true);
         var param = new Dictionary<string, string>();
         param.Add("uid", ApplicationData.Instance.UID);
-        param.Add("is_add_ti", str);
+        param.Add("is_add_ti", isAddTi);
         APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "dati/getTi", param, (apiRequest, isSuccess, responseText) =>
         {
             if (isSuccess)
@@ -132,12 +132,12 @@ public class GamePanel : MonoBehaviour
                 numberText.text = "第" + currentNum + "题";
                 rightCountText.text = "今日累计答对:" + (string)(jsonData["ok_ti"]) + "题";
                 totalTime = jsonData["kill_time"].AsFloat;
-                isSeeVideo = jsonData["is_video"].AsInt == 1 ? true : false;
+                isSeeVideo = jsonData["is_video"].AsInt == 1;
                 time = totalTime;
                 hasFinished = false;
                 questionText.text = (string)jsonData["ti"]["issue"];
                 rightNum = (int)jsonData["ti"]["result"];
-                isShowInsertVideo = jsonData["is_video_cha"].AsInt == 1 ? true : false;
+                isShowInsertVideo = jsonData["is_video_cha"].AsInt == 1;
                 if (isShowInsertVideo)
                 {
                     NativeHelper.OnShowInsertVideo();
@@ -235,12 +235,11 @@ public class GamePanel : MonoBehaviour
         var param = new Dictionary<string, string>();
         param.Add("uid", ApplicationData.Instance.UID);
         param.Add("is", result);
-        APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "dati/result", param, (apiRequest2, isSuccess2, responseText2) =>
+        APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "dati/result", param, (apiRequest, isSuccess, responseText) =>
         {
-            if (isSuccess2)
+            if (isSuccess)
             {
-                JSONNode json = JSON.Parse(responseText2);
-                JSONNode jsonData = json["data"];
+                JSONNode jsonData = JSON.Parse(responseText)["data"];
                 passbagMoney = jsonData["money"];
                 closeType = -1;
                 if (jsonData["defalut_num"].AsInt == 0)
@@ -249,14 +248,14 @@ public class GamePanel : MonoBehaviour
                     MonoSingleton<NativeHelperCallBack>.Instance.onVideoErrorAction = () => { errorPanelTrans.gameObject.SetActive(true); };
                     MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = delegate ()
                     {
-                        var param1 = new Dictionary<string, string>();
-                        param1.Add("uid", ApplicationData.Instance.UID);
-                        param1.Add("type", "1");
-                        param1.Add("online_time", ApplicationData.Instance.Time.ToString());
-                        param1.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
+                        var videoParam = new Dictionary<string, string>();
+                        videoParam.Add("uid", ApplicationData.Instance.UID);
+                        videoParam.Add("type", "1");
+                        videoParam.Add("online_time", ApplicationData.Instance.Time.ToString());
+                        videoParam.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
                         var code = UnityEngine.Random.Range(10, 100);
-                        param1.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb1" + code + ApplicationData.Instance.UID) + code);
-                        APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", param1, (apiRequest, isSuccess, responseText) =>
+                        videoParam.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb1" + code + ApplicationData.Instance.UID) + code);
+                        APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", videoParam, (apiRequest, isSuccess, responseText) =>
                         {
                             if (isSuccess)
                             {
@@ -376,14 +375,14 @@ public class GamePanel : MonoBehaviour
                 NativeHelper.OnShowRewardVideo();
                 MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = () =>
                 {
-                    var param21 = new Dictionary<string, string>();
-                    param21.Add("uid", ApplicationData.Instance.UID);
-                    param21.Add("type", "8");//开层通过答题获得红包翻10倍按钮广告
-                    param21.Add("online_time", ApplicationData.Instance.Time.ToString());
-                    param21.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
+                    var videoParam = new Dictionary<string, string>();
+                    videoParam.Add("uid", ApplicationData.Instance.UID);
+                    videoParam.Add("type", "8");//开层通过答题获得红包翻10倍按钮广告
+                    videoParam.Add("online_time", ApplicationData.Instance.Time.ToString());
+                    videoParam.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
                     var code = UnityEngine.Random.Range(10, 100);
-                    param21.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb8" + code + ApplicationData.Instance.UID) + code);
-                    APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", param21, (apiRequest, isSuccess, responseText) =>
+                    videoParam.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb8" + code + ApplicationData.Instance.UID) + code);
+                    APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", videoParam, (apiRequest, isSuccess, responseText) =>
                     {
                         if (isSuccess)
                         {
@@ -443,10 +442,10 @@ public class GamePanel : MonoBehaviour
             NativeHelper.OnShowFullScreenVideo();
             MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = () =>
             {
-                var param1 = new Dictionary<string, string>();
-                param1.Add("uid", ApplicationData.Instance.UID);
-                param1.Add("r_money", r_money.ToString());
-                APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "dati/r_draw", param1, (apiRequest, isSuccess, responseText) =>
+                var param = new Dictionary<string, string>();
+                param.Add("uid", ApplicationData.Instance.UID);
+                param.Add("r_money", r_money.ToString());
+                APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "dati/r_draw", param, (apiRequest, isSuccess, responseText) =>
                 {
                     if (isSuccess)
                     {
@@ -476,10 +475,10 @@ public class GamePanel : MonoBehaviour
         }
         else
         {
-            var param1 = new Dictionary<string, string>();
-            param1.Add("uid", ApplicationData.Instance.UID);
-            param1.Add("r_money", r_money.ToString());
-            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "dati/r_draw", param1, (apiRequest, isSuccess, responseText) =>
+            var param = new Dictionary<string, string>();
+            param.Add("uid", ApplicationData.Instance.UID);
+            param.Add("r_money", r_money.ToString());
+            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "dati/r_draw", param, (apiRequest, isSuccess, responseText) =>
             {
                 if (isSuccess)
                 {
@@ -567,14 +566,14 @@ public class GamePanel : MonoBehaviour
         AudioManager.Instance.PlayEffectAudio("click");
         NativeHelper.OnShowRewardVideo();
         MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = () => {
-            var param2 = new Dictionary<string, string>();
-            param2.Add("uid", ApplicationData.Instance.UID);
-            param2.Add("type", "7");//开层通过答题获得红包开按钮广告
-            param2.Add("online_time", ApplicationData.Instance.Time.ToString());
-            param2.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
+            var videoParam = new Dictionary<string, string>();
+            videoParam.Add("uid", ApplicationData.Instance.UID);
+            videoParam.Add("type", "7");//开层通过答题获得红包开按钮广告
+            videoParam.Add("online_time", ApplicationData.Instance.Time.ToString());
+            videoParam.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
             var code = UnityEngine.Random.Range(10, 100);
-            param2.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb7" + code + ApplicationData.Instance.UID) + code);
-            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", param2, (apiRequest, isSuccess, responseText) =>
+            videoParam.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb7" + code + ApplicationData.Instance.UID) + code);
+            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", videoParam, (apiRequest, isSuccess, responseText) =>
             {
                 if (isSuccess)
                 {
@@ -630,14 +629,14 @@ public class GamePanel : MonoBehaviour
         NativeHelper.OnShowRewardVideo();
         MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = () =>
         {
-            var param2 = new Dictionary<string, string>();
-            param2.Add("uid", ApplicationData.Instance.UID);
-            param2.Add("type", "8");//开层通过答题获得红包翻10倍按钮广告
-            param2.Add("online_time", ApplicationData.Instance.Time.ToString());
-            param2.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
+            var videoParam = new Dictionary<string, string>();
+            videoParam.Add("uid", ApplicationData.Instance.UID);
+            videoParam.Add("type", "8");//开层通过答题获得红包翻10倍按钮广告
+            videoParam.Add("online_time", ApplicationData.Instance.Time.ToString());
+            videoParam.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
             var code = UnityEngine.Random.Range(10, 100);
-            param2.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb8" + code + ApplicationData.Instance.UID) + code);
-            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", param2, (apiRequest, isSuccess, responseText) =>
+            videoParam.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb8" + code + ApplicationData.Instance.UID) + code);
+            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", videoParam, (apiRequest, isSuccess, responseText) =>
             {
                 if (isSuccess)
                 {
@@ -692,14 +691,14 @@ public class GamePanel : MonoBehaviour
             NativeHelper.OnShowRewardVideo();
             MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = () =>
             {
-                var param80 = new Dictionary<string, string>();
-                param80.Add("uid", ApplicationData.Instance.UID);
-                param80.Add("type", "9");//开层通过答题失败的三倍金币广告
-                param80.Add("online_time", ApplicationData.Instance.Time.ToString());
-                param80.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
+                var videoParam = new Dictionary<string, string>();
+                videoParam.Add("uid", ApplicationData.Instance.UID);
+                videoParam.Add("type", "9");//开层通过答题失败的三倍金币广告
+                videoParam.Add("online_time", ApplicationData.Instance.Time.ToString());
+                videoParam.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
                 var code = UnityEngine.Random.Range(10, 100);
-                param80.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb9" + code + ApplicationData.Instance.UID) + code);
-                APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", param80, (apiRequest, isSuccess, responseText) =>
+                videoParam.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb9" + code + ApplicationData.Instance.UID) + code);
+                APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", videoParam, (apiRequest, isSuccess, responseText) =>
                 {
                     if (isSuccess)
                     {
@@ -794,14 +793,14 @@ public class GamePanel : MonoBehaviour
         AudioManager.Instance.PlayEffectAudio("click");
         NativeHelper.OnShowRewardVideo();
         MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = () => {
-            var param18 = new Dictionary<string, string>();
-            param18.Add("uid", ApplicationData.Instance.UID);
-            param18.Add("type", "10");//开层通过答题5次领取红包按钮间距广告
-            param18.Add("online_time", ApplicationData.Instance.Time.ToString());
-            param18.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
+            var videoParam = new Dictionary<string, string>();
+            videoParam.Add("uid", ApplicationData.Instance.UID);
+            videoParam.Add("type", "10");//开层通过答题5次领取红包按钮间距广告
+            videoParam.Add("online_time", ApplicationData.Instance.Time.ToString());
+            videoParam.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
             var code = UnityEngine.Random.Range(10, 100);
-            param18.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb10" + code + ApplicationData.Instance.UID) + code);
-            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", param18, (apiRequest, isSuccess, responseText) =>
+            videoParam.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb10" + code + ApplicationData.Instance.UID) + code);
+            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", videoParam, (apiRequest, isSuccess, responseText) =>
             {
                 if (isSuccess)
                 {
@@ -854,14 +853,14 @@ public class GamePanel : MonoBehaviour
         NativeHelper.OnShowRewardVideo();
         MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = () =>
         {
-            var param18 = new Dictionary<string, string>();
-            param18.Add("uid", ApplicationData.Instance.UID);
-            param18.Add("type", "11");//开层通过答题5次领取红包按钮翻10倍广告
-            param18.Add("online_time", ApplicationData.Instance.Time.ToString());
-            param18.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
+            var videoParam = new Dictionary<string, string>();
+            videoParam.Add("uid", ApplicationData.Instance.UID);
+            videoParam.Add("type", "11");//开层通过答题5次领取红包按钮翻10倍广告
+            videoParam.Add("online_time", ApplicationData.Instance.Time.ToString());
+            videoParam.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
             var code = UnityEngine.Random.Range(10, 100);
-            param18.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb11" + code + ApplicationData.Instance.UID) + code);
-            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", param18, (apiRequest, isSuccess, responseText) =>
+            videoParam.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb11" + code + ApplicationData.Instance.UID) + code);
+            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", videoParam, (apiRequest, isSuccess, responseText) =>
             {
                 if (isSuccess)
                 {
@@ -913,14 +912,14 @@ public class GamePanel : MonoBehaviour
       
         MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = () =>
         {
-            var param19 = new Dictionary<string, string>();
-            param19.Add("uid", ApplicationData.Instance.UID);
-            param19.Add("type", "1");
-            param19.Add("online_time", ApplicationData.Instance.Time.ToString());
-            param19.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
+            var videoParam = new Dictionary<string, string>();
+            videoParam.Add("uid", ApplicationData.Instance.UID);
+            videoParam.Add("type", "1");
+            videoParam.Add("online_time", ApplicationData.Instance.Time.ToString());
+            videoParam.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
             var code = UnityEngine.Random.Range(10, 100);
-            param19.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb1" + code + ApplicationData.Instance.UID) + code);
-            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", param19, (apiRequest, isSuccess, responseText) =>
+            videoParam.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb1" + code + ApplicationData.Instance.UID) + code);
+            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", videoParam, (apiRequest, isSuccess, responseText) =>
             {
                 if (isSuccess)
                 {
@@ -1029,14 +1028,14 @@ public class GamePanel : MonoBehaviour
         NativeHelper.OnShowRewardVideo();
         MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = () =>
         {
-            var param18 = new Dictionary<string, string>();
-            param18.Add("uid", ApplicationData.Instance.UID);
-            param18.Add("type", "5");//结束答题看视频最高100现金 5次以后变经验值提示按钮广告
-            param18.Add("online_time", ApplicationData.Instance.Time.ToString());
-            param18.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
+            var videoParam = new Dictionary<string, string>();
+            videoParam.Add("uid", ApplicationData.Instance.UID);
+            videoParam.Add("type", "5");//结束答题看视频最高100现金 5次以后变经验值提示按钮广告
+            videoParam.Add("online_time", ApplicationData.Instance.Time.ToString());
+            videoParam.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
             var code = UnityEngine.Random.Range(10, 100);
-            param18.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb5" + code + ApplicationData.Instance.UID) + code);
-            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", param18, (apiRequest, isSuccess, responseText) =>
+            videoParam.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb5" + code + ApplicationData.Instance.UID) + code);
+            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", videoParam, (apiRequest, isSuccess, responseText) =>
             {
                 if (isSuccess)
                 {
@@ -1081,14 +1080,14 @@ public class GamePanel : MonoBehaviour
         
         MonoSingleton<NativeHelperCallBack>.Instance.onVideoCloseAction = () =>
         {
-            var param18 = new Dictionary<string, string>();
-            param18.Add("uid", ApplicationData.Instance.UID);
-            param18.Add("type", "6");//结束答题看视频后领取奖励按钮广告
-            param18.Add("online_time", ApplicationData.Instance.Time.ToString());
-            param18.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
+            var videoParam = new Dictionary<string, string>();
+            videoParam.Add("uid", ApplicationData.Instance.UID);
+            videoParam.Add("type", "6");//结束答题看视频后领取奖励按钮广告
+            videoParam.Add("online_time", ApplicationData.Instance.Time.ToString());
+            videoParam.Add("kill_pass", ApplicationData.Instance.CURRENT_LEVEL.ToString());
             var code = UnityEngine.Random.Range(10, 100);
-            param18.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb6" + code + ApplicationData.Instance.UID) + code);
-            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", param18, (apiRequest, isSuccess, responseText) =>
+            videoParam.Add("code", UnityEngine.Random.Range(100000, 1000000) + UtilTools.EncryptString("sb6" + code + ApplicationData.Instance.UID) + code);
+            APIRequest.Create("").Send(BestHTTP.HTTPMethods.Get, "video/in", videoParam, (apiRequest, isSuccess, responseText) =>
             {
                 if (isSuccess)
                 {
