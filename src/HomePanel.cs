@@ -74,7 +74,7 @@ public class HomePanel : MonoBehaviour
 
     private int getNum;
 
-    private Vector3 vec = new Vector3(0f, 0f, -10f);
+    private Vector3 rotaVec = new Vector3(0f, 0f, -10f);
 
     private bool isKuaishou;
 
@@ -152,7 +152,7 @@ public class HomePanel : MonoBehaviour
     private void Start()
     {
         MonoSingleton<AudioManager>.Instance.PlayBgAudio("bg");
-        manybagBtn.transform.DORotate(vec, 1f).SetLoops(-1, LoopType.Yoyo);
+        manybagBtn.transform.DORotate(rotaVec, 1f).SetLoops(-1, LoopType.Yoyo);
         bagBtn.transform.GetChild(0).DOLocalMoveY(55f, 0.5f).SetLoops(-1, LoopType.Restart);
         drawerBtn.onClick.AddListener(OnClickDrawBtn);
         answerBtn.onClick.AddListener(OnClickAnswerBtn);
@@ -522,9 +522,9 @@ public class HomePanel : MonoBehaviour
                 if (isSuccess)
                 {
                     JSONNode node = JSON.Parse(responseText);
-                    JSONNode node2 = node["data"];
-                    time = node2["time"];
-                    getNum = node2["num"];
+                    JSONNode data = node["data"];
+                    time = data["time"];
+                    getNum = data["num"];
                     MonoSingleton<DialogPanel>.Instance.showDialog(node["message"]);
                     MonoSingleton<EventManager>.Instance.Send("RefreshInfo");
                 }
@@ -657,12 +657,12 @@ public class HomePanel : MonoBehaviour
 
     private string FormatTime(int totalSeconds)
     {
-        int num = totalSeconds / 3600;
-        string arg = ((num < 10) ? ("0" + num) : num.ToString());
-        int num2 = (totalSeconds - num * 3600) / 60;
-        string arg2 = ((!((float)num2 < 10f)) ? num2.ToString() : ("0" + num2));
-        int num3 = totalSeconds - num * 3600 - num2 * 60;
-        string arg3 = ((num3 < 10) ? ("0" + num3) : num3.ToString());
-        return string.Format("{0}:{1}:{2}", arg, arg2, arg3);
+        int hours = totalSeconds / 3600;
+        string hoursText = ((hours < 10) ? ("0" + hours) : hours.ToString());
+        int minutes = (totalSeconds - hours * 3600) / 60;
+        string minutesText = ((minutes < 10) ? ("0" + minutes) : minutes.ToString());
+        int seconds = totalSeconds - hours * 3600 - minutes * 60;
+        string secondsText = ((seconds < 10) ? ("0" + seconds) : seconds.ToString());
+        return string.Format("{0}:{1}:{2}", hoursText, minutesText, secondsText);
     }
 }
