@@ -41,10 +41,10 @@ public class invitePanel : MonoBehaviour
 
     public Sprite[] tipsSprite;
 
-    private string str1;
-    private string str2;
-    private string str3;
-    private string str4;
+    private string inviteMoney;
+    private string tudiVideoMoney;
+    private string tusunVideoMoney;
+    private string shareText;
 
     public Text _str1;
     public Text _str2;
@@ -111,7 +111,7 @@ public class invitePanel : MonoBehaviour
         {
             OnClickTeam("0");
         });
-        ruleCloseBtn.onClick.AddListener(OnClickClsoeRule);
+        ruleCloseBtn.onClick.AddListener(OnClickCloseRule);
         recordCloseBtn.onClick.AddListener(OnClickCloseRecord);
         // btnList order must match the tab types: index 0 is type "1", index 1 is "2", index 2 is
         // "3", because OnClickTeam moves the underline to btnList[type - 1].
@@ -160,17 +160,14 @@ public class invitePanel : MonoBehaviour
                 // needs a number.
                 count = dataJson["money"].AsFloat;
 
-                str1 = dataJson["share_text_money"];
-                str2 = dataJson["share_text_tudi"];
-                str3 = dataJson["share_text_tusun"];
-                str4 = dataJson["share_text"];
-                // str1 is the reward for each invited friend, str2 and str3 are the rewards per
-                // video watched by level-one and level-two invitees, and str4 is shown as the
-                // share message.
-                _str1.text = "每邀请一名好友即可获得<color=#753432>" + str1 + "元</color>提现红包";
-                _str2.text = "邀好友必得<color=#FFFF00>" + str1 + "元</color>";
-                _str3.text = str4;
-                _str4.text = "每邀请1位好友<color=#FF7842>必得" + str1 + "元</color>的现金\n徒弟每看一次视频<color=#FF7842>你得" + str2 + "元</color>\n徒孙每看一次视频<color=#FF7842>你得" + str3 + "元</color>\n邀请的徒弟徒孙越多，ta们为你赚钱的速度越快，赚钱的金额越多，奖励以实际到账为准提现到账微信零钱，已实际到账为准";
+                inviteMoney = dataJson["share_text_money"];
+                tudiVideoMoney = dataJson["share_text_tudi"];
+                tusunVideoMoney = dataJson["share_text_tusun"];
+                shareText = dataJson["share_text"];
+                _str1.text = "每邀请一名好友即可获得<color=#753432>" + inviteMoney + "元</color>提现红包";
+                _str2.text = "邀好友必得<color=#FFFF00>" + inviteMoney + "元</color>";
+                _str3.text = shareText;
+                _str4.text = "每邀请1位好友<color=#FF7842>必得" + inviteMoney + "元</color>的现金\n徒弟每看一次视频<color=#FF7842>你得" + tudiVideoMoney + "元</color>\n徒孙每看一次视频<color=#FF7842>你得" + tusunVideoMoney + "元</color>\n邀请的徒弟徒孙越多，ta们为你赚钱的速度越快，赚钱的金额越多，奖励以实际到账为准提现到账微信零钱，已实际到账为准";
 
                 // The button for the amount waiting to be activated appears only when that amount
                 // is positive. It opens tab "3", the list that shows how many videos each friend
@@ -236,14 +233,12 @@ public class invitePanel : MonoBehaviour
                 for (int i = 0; i < dataJson.Count; i++)
                 {
                     GameObject item = Instantiate(recordItem, contentTrans);
-                    // The record prefab keeps the date, amount and status in children 1 to 3. The
-                    // field names do not match what they show: noText holds the date and timeText
-                    // holds the amount.
-                    Text noText = item.transform.GetChild(1).GetComponent<Text>();
-                    Text timeText = item.transform.GetChild(2).GetComponent<Text>();
+                    // The record prefab keeps the date, amount and status in children 1 to 3.
+                    Text timeText = item.transform.GetChild(1).GetComponent<Text>();
+                    Text priceText = item.transform.GetChild(2).GetComponent<Text>();
                     Text stateText = item.transform.GetChild(3).GetComponent<Text>();
-                    noText.text = dataJson[i]["created_at"];
-                    timeText.text = dataJson[i]["tx_price"];
+                    timeText.text = dataJson[i]["created_at"];
+                    priceText.text = dataJson[i]["tx_price"];
 
                     // States 3 and 4 both show as rejected; any other state leaves the prefab's
                     // default status text.
@@ -283,7 +278,7 @@ public class invitePanel : MonoBehaviour
         ruleObj.SetActive(true);
     }
 
-    private void OnClickClsoeRule()
+    private void OnClickCloseRule()
     {
         MonoSingleton<AudioManager>.Instance.PlayEffectAudio("click");
         ruleObj.SetActive(false);
@@ -333,7 +328,6 @@ public class invitePanel : MonoBehaviour
             // The reply is parsed before the success check, so a failure can still show the
             // server's code in the dialog.
             JSONNode jsonNode = JSON.Parse(responseText);
-            JSONNode dataJson = jsonNode["data"];
             if (isSuccess)
             {
                 MonoSingleton<DialogPanel>.Instance.showDialog(jsonNode["message"]);
