@@ -157,10 +157,6 @@ public class NativeHelper
 
         public static System.Action CachedSetLoggedInE;
 
-        public LoginHandlers()
-        {
-        }
-
         internal void SetLoggedInA()
         {
             // A value of 1 marks the user as logged in. The SetLoggedIn variants all set the same
@@ -201,10 +197,6 @@ public class NativeHelper
     {
         public int index;
 
-        public InteractiveAdRequest()
-        {
-        }
-
         internal void OnAdListResponse(APIRequest apiRequest, bool isSuccess, string responseText)
         {
             // On failure only an error is logged, and no ad is shown.
@@ -212,20 +204,16 @@ public class NativeHelper
             {
                 // The response body is expected to be JSON whose "data" field is the ad list.
                 var adList = SimpleJSON.JSON.Parse(responseText)["data"];
-                // index must fall inside the server's "data" list. The casts to string take the
-                // "url" and "title" fields of the chosen entry.
-                var url = (string)adList[index]["url"];
-                var title = (string)adList[index]["title"];
+                // index must fall inside the server's "data" list.
+                string url = adList[index]["url"];
+                string title = adList[index]["title"];
 
                 // Builds the Java class name from the app package, so ControlManager must sit
                 // under "<package>.control" on the Android side. The bool returned by
                 // showInteractiveAD is not used.
                 using (var controlManager = new UnityEngine.AndroidJavaObject(ApplicationData.packageName + ".control.ControlManager"))
                 {
-                    controlManager.CallStatic<bool>("showInteractiveAD", new object[] {
-                        url,
-                        title
-                    });
+                    controlManager.CallStatic<bool>("showInteractiveAD", url, title);
                 }
             }
             else
