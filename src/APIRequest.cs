@@ -23,9 +23,8 @@ public class APIRequest
 
     /// <summary>
     /// The parameters go in the query string; the callback gets the response's success and text.
-    /// HomePanel passes null as userData, and nothing reads it.
     /// </summary>
-    public void Send(HTTPMethods method, string path, Dictionary<string, string> parameters, Action<APIRequest, bool, string> callback, object userData = null)
+    public void Send(HTTPMethods method, string path, Dictionary<string, string> parameters, Action<APIRequest, bool, string> callback)
     {
         string query = string.Join("&", parameters.Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value ?? "")));
         Uri uri = new Uri(host.TrimEnd('/') + "/" + path + (query == "" ? "" : "?" + query));

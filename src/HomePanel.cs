@@ -97,36 +97,36 @@ public class HomePanel : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        answerBtn = base.transform.Find("answerBtn").GetComponent<Button>();
-        practiceBtn = base.transform.Find("practiceBtn").GetComponent<Button>();
-        voiceBtn = base.transform.Find("voice").GetComponent<Button>();
-        tixianBtn = base.transform.Find("avatar").GetComponent<Button>();
-        everyDayRedBagBtn = base.transform.Find("everyBtn").GetComponent<Button>();
-        everyDayRedBagBtn1 = base.transform.Find("everyBtn1").GetComponent<Button>();
-        tenBtn = base.transform.Find("tenBtn").GetComponent<Button>();
-        signBtn = base.transform.Find("signBtn").GetComponent<Button>();
-        signBtn1 = base.transform.Find("signBtn1").GetComponent<Button>();
-        activeBtn = base.transform.Find("activeBtn").GetComponent<Button>();
-        drawerBtn = base.transform.Find("drawBtn").GetComponent<Button>();
-        shanhuBtn = base.transform.Find("zhuanqian").GetComponent<Button>();
-        inviteBtn = base.transform.Find("inviteBtn").GetComponent<Button>();
-        manybagBtn = base.transform.Find("manybagBtn").GetComponent<Button>();
-        getBtn = base.transform.Find("getBtn").GetComponent<Button>();
-        manBtn = base.transform.Find("man").GetComponent<Button>();
-        manBtn1 = base.transform.Find("man2/man1").GetComponent<Button>();
-        ttBtn = base.transform.Find("tiantiantixian").GetComponent<Button>();
-        getDevicInfoBtn = base.transform.Find("Button").GetComponent<Button>();
-        slider = base.transform.Find("tips/Slider").GetComponent<Slider>();
-        tipsText = base.transform.Find("tips/tips").GetComponent<Text>();
-        bagBtn = base.transform.Find("tips/bag").GetComponent<Button>();
-        tipsTrans = base.transform.Find("tips");
-        countText = base.transform.Find("avatar/count").GetComponent<Text>();
-        timeText = base.transform.Find("getBtn/time").GetComponent<Text>();
-        avatarImg = base.transform.Find("avatar/avatar/avatarImg").GetComponent<Image>();
-        voiceImg = base.transform.Find("voice").GetComponent<Image>();
-        manAni = base.transform.Find("man/Image").GetComponent<Animation>();
-        flybagTrans = base.transform.Find("flybag");
-        firstBagTrans = base.transform.Find("firstBag");
+        answerBtn = transform.Find("answerBtn").GetComponent<Button>();
+        practiceBtn = transform.Find("practiceBtn").GetComponent<Button>();
+        voiceBtn = transform.Find("voice").GetComponent<Button>();
+        tixianBtn = transform.Find("avatar").GetComponent<Button>();
+        everyDayRedBagBtn = transform.Find("everyBtn").GetComponent<Button>();
+        everyDayRedBagBtn1 = transform.Find("everyBtn1").GetComponent<Button>();
+        tenBtn = transform.Find("tenBtn").GetComponent<Button>();
+        signBtn = transform.Find("signBtn").GetComponent<Button>();
+        signBtn1 = transform.Find("signBtn1").GetComponent<Button>();
+        activeBtn = transform.Find("activeBtn").GetComponent<Button>();
+        drawerBtn = transform.Find("drawBtn").GetComponent<Button>();
+        shanhuBtn = transform.Find("zhuanqian").GetComponent<Button>();
+        inviteBtn = transform.Find("inviteBtn").GetComponent<Button>();
+        manybagBtn = transform.Find("manybagBtn").GetComponent<Button>();
+        getBtn = transform.Find("getBtn").GetComponent<Button>();
+        manBtn = transform.Find("man").GetComponent<Button>();
+        manBtn1 = transform.Find("man2/man1").GetComponent<Button>();
+        ttBtn = transform.Find("tiantiantixian").GetComponent<Button>();
+        getDevicInfoBtn = transform.Find("Button").GetComponent<Button>();
+        slider = transform.Find("tips/Slider").GetComponent<Slider>();
+        tipsText = transform.Find("tips/tips").GetComponent<Text>();
+        bagBtn = transform.Find("tips/bag").GetComponent<Button>();
+        tipsTrans = transform.Find("tips");
+        countText = transform.Find("avatar/count").GetComponent<Text>();
+        timeText = transform.Find("getBtn/time").GetComponent<Text>();
+        avatarImg = transform.Find("avatar/avatar/avatarImg").GetComponent<Image>();
+        voiceImg = transform.Find("voice").GetComponent<Image>();
+        manAni = transform.Find("man/Image").GetComponent<Animation>();
+        flybagTrans = transform.Find("flybag");
+        firstBagTrans = transform.Find("firstBag");
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("uid", Singleton<ApplicationData>.Instance.UID);
         APIRequest.Create("").Send(HTTPMethods.Get, "login/uid", dic, delegate (APIRequest apiRequest, bool isSuccess, string responseText)
@@ -146,7 +146,7 @@ public class HomePanel : MonoBehaviour
             {
                 Debug.LogError("APIRquest Error");
             }
-        }, null);
+        });
     }
 
     private void Start()
@@ -202,9 +202,9 @@ public class HomePanel : MonoBehaviour
         if (isarriveing)
         {
             isarriveing = false;
-            flybagTrans.DOLocalMove(new Vector3(-800f, Random.Range(-600, 600), 0f), 15f, snapping: false).SetEase(Ease.Linear).onComplete = delegate
+            flybagTrans.DOLocalMove(new Vector3(-800f, Random.Range(-600, 600), 0f), 15f).SetEase(Ease.Linear).onComplete = delegate
             {
-                flybagTrans.DOLocalMove(new Vector3(800f, Random.Range(-600, 600), 0f), 15f, snapping: false).SetEase(Ease.Linear).onComplete = delegate
+                flybagTrans.DOLocalMove(new Vector3(800f, Random.Range(-600, 600), 0f), 15f).SetEase(Ease.Linear).onComplete = delegate
                 {
                     isarriveing = true;
                 };
@@ -298,18 +298,18 @@ public class HomePanel : MonoBehaviour
                 }
                 if (node["is_five"].AsInt == 0)
                 {
-                    tipsTrans.gameObject.SetActive(value: false);
+                    tipsTrans.gameObject.SetActive(false);
                 }
                 else
                 {
-                    tipsTrans.gameObject.SetActive(value: true);
+                    tipsTrans.gameObject.SetActive(true);
                 }
             }
             else
             {
                 Debug.LogError("APIRquest Error");
             }
-        }, null);
+        });
     }
 
     private void OnDestroy()
@@ -331,15 +331,15 @@ public class HomePanel : MonoBehaviour
                     JSONNode node = JSON.Parse(responseText)["data"];
                     if (node["is_end"].AsInt == 1)
                     {
-                        base.transform.parent.Find("finish").gameObject.SetActive(value: true);
+                        transform.parent.Find("finish").gameObject.SetActive(true);
                     }
                     else if (node["default_num"].AsInt == 0)
                     {
-                        base.transform.parent.Find("continue").gameObject.SetActive(value: true);
+                        transform.parent.Find("continue").gameObject.SetActive(true);
                     }
                     else
                     {
-                        base.transform.parent.Find("game").gameObject.SetActive(value: true);
+                        transform.parent.Find("game").gameObject.SetActive(true);
                         MonoSingleton<AudioManager>.Instance.SetBgVolum(0f);
                     }
                 }
@@ -347,12 +347,12 @@ public class HomePanel : MonoBehaviour
                 {
                     Debug.LogError("APIRquest Error");
                 }
-            }, null);
+            });
         }
         else
         {
-            base.gameObject.SetActive(value: false);
-            base.transform.parent.Find("practicePanel").gameObject.SetActive(value: true);
+            gameObject.SetActive(false);
+            transform.parent.Find("practicePanel").gameObject.SetActive(true);
         }
     }
 
@@ -367,14 +367,14 @@ public class HomePanel : MonoBehaviour
             {
                 Debug.LogError("APIRquest Error");
             }
-        }, null);
+        });
     }
 
     private void OnClickPracticeBtn()
     {
         MonoSingleton<AudioManager>.Instance.PlayEffectAudio("click");
-        base.gameObject.SetActive(value: false);
-        base.transform.parent.Find("practicePanel").gameObject.SetActive(value: true);
+        gameObject.SetActive(false);
+        transform.parent.Find("practicePanel").gameObject.SetActive(true);
         MonoSingleton<AudioManager>.Instance.SetBgVolum(0f);
     }
 
@@ -397,7 +397,7 @@ public class HomePanel : MonoBehaviour
     private void OnClickTixianBtn()
     {
         MonoSingleton<AudioManager>.Instance.PlayEffectAudio("click");
-        base.transform.parent.Find("tixianPanel").gameObject.SetActive(value: true);
+        transform.parent.Find("tixianPanel").gameObject.SetActive(true);
         NativeHelper.OnShowInsertVideo();
         MonoSingleton<AudioManager>.Instance.SetBgVolum(0f);
     }
@@ -405,21 +405,21 @@ public class HomePanel : MonoBehaviour
     private void OnClickEveryDayRedBagBtn()
     {
         MonoSingleton<AudioManager>.Instance.PlayEffectAudio("click");
-        base.transform.parent.Find("everyDayRedBagPanel").gameObject.SetActive(value: true);
+        transform.parent.Find("everyDayRedBagPanel").gameObject.SetActive(true);
         MonoSingleton<AudioManager>.Instance.SetBgVolum(0f);
     }
 
     private void OnClickSignBtn()
     {
         MonoSingleton<AudioManager>.Instance.PlayEffectAudio("click");
-        base.transform.parent.Find("signPanel").gameObject.SetActive(value: true);
+        transform.parent.Find("signPanel").gameObject.SetActive(true);
         MonoSingleton<AudioManager>.Instance.SetBgVolum(0f);
     }
 
     private void OnClickTenBtn()
     {
         MonoSingleton<AudioManager>.Instance.PlayEffectAudio("click");
-        base.transform.parent.Find("tenRedBagPanel").gameObject.SetActive(value: true);
+        transform.parent.Find("tenRedBagPanel").gameObject.SetActive(true);
         NativeHelper.OnShowInsertVideo();
         MonoSingleton<AudioManager>.Instance.SetBgVolum(0f);
     }
@@ -429,7 +429,7 @@ public class HomePanel : MonoBehaviour
         if (isKuaishou)
         {
             MonoSingleton<AudioManager>.Instance.PlayEffectAudio("click");
-            base.transform.parent.Find("invitePanel").gameObject.SetActive(value: true);
+            transform.parent.Find("invitePanel").gameObject.SetActive(true);
             NativeHelper.OnShowInsertVideo();
             MonoSingleton<AudioManager>.Instance.SetBgVolum(0f);
         }
@@ -438,7 +438,7 @@ public class HomePanel : MonoBehaviour
     private void OnClickManyBagBtn()
     {
         MonoSingleton<AudioManager>.Instance.PlayEffectAudio("click");
-        base.transform.parent.Find("manybagPanel").gameObject.SetActive(value: true);
+        transform.parent.Find("manybagPanel").gameObject.SetActive(true);
         NativeHelper.OnShowInsertVideo();
         MonoSingleton<AudioManager>.Instance.SetBgVolum(0f);
     }
@@ -470,7 +470,7 @@ public class HomePanel : MonoBehaviour
             {
                 Debug.LogError("APIRquest Error");
             }
-        }, null);
+        });
         NativeHelper.openMokuActivity();
     }
 
@@ -486,7 +486,7 @@ public class HomePanel : MonoBehaviour
             {
                 Debug.LogError("APIRquest Error");
             }
-        }, null);
+        });
         NativeHelper.showShanHuActivity();
     }
 
@@ -514,7 +514,7 @@ public class HomePanel : MonoBehaviour
                 {
                     Debug.LogError("APIRquest Error");
                 }
-            }, null);
+            });
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("uid", Singleton<ApplicationData>.Instance.UID);
             APIRequest.Create("").Send(HTTPMethods.Get, "core/ling", dic, delegate (APIRequest apiRequest, bool isSuccess, string responseText)
@@ -532,7 +532,7 @@ public class HomePanel : MonoBehaviour
                 {
                     Debug.LogError("APIRquest Error");
                 }
-            }, null);
+            });
         };
     }
 
@@ -540,11 +540,11 @@ public class HomePanel : MonoBehaviour
     {
         if (Singleton<ApplicationData>.Instance.Check != 1)
         {
-            firstBagTrans.gameObject.SetActive(value: true);
+            firstBagTrans.gameObject.SetActive(true);
             firstBagTrans.GetChild(0).GetComponent<Button>().onClick.AddListener(delegate
             {
                 MonoSingleton<AudioManager>.Instance.PlayEffectAudio("click");
-                firstBagTrans.gameObject.SetActive(value: false);
+                firstBagTrans.gameObject.SetActive(false);
                 MonoSingleton<EventManager>.Instance.Send("RefreshInfo");
             });
             firstBagTrans.GetChild(1).GetChild(2).transform.DOScale(1.1f, 1f)
@@ -573,7 +573,7 @@ public class HomePanel : MonoBehaviour
                 {
                     Debug.LogError("APIRquest Error");
                 }
-            }, null);
+            });
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("uid", Singleton<ApplicationData>.Instance.UID);
             APIRequest.Create("").Send(HTTPMethods.Get, "red_packet/today", dic, delegate (APIRequest apiRequest, bool isSuccess, string responseText)
@@ -581,8 +581,8 @@ public class HomePanel : MonoBehaviour
                 if (isSuccess)
                 {
                     JSONNode node = JSON.Parse(responseText)["data"];
-                    firstBagTrans.GetChild(1).gameObject.SetActive(value: false);
-                    firstBagTrans.GetChild(2).gameObject.SetActive(value: true);
+                    firstBagTrans.GetChild(1).gameObject.SetActive(false);
+                    firstBagTrans.GetChild(2).gameObject.SetActive(true);
                     firstBagTrans.GetChild(2).GetChild(1).GetComponent<Text>()
                         .text = node["award"] + "<size=48>元</size>";
                     firstBagTrans.GetChild(2).GetChild(3).GetComponent<Image>()
@@ -596,7 +596,7 @@ public class HomePanel : MonoBehaviour
                 {
                     Debug.LogError("APIRquest Error");
                 }
-            }, null);
+            });
         };
     }
 
@@ -619,7 +619,7 @@ public class HomePanel : MonoBehaviour
                 {
                     Debug.LogError("APIRquest Error");
                 }
-            }, null);
+            });
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("uid", Singleton<ApplicationData>.Instance.UID);
             APIRequest.Create("").Send(HTTPMethods.Get, "red_packet/double_today", dic, delegate (APIRequest apiRequest, bool isSuccess, string responseText)
@@ -646,7 +646,7 @@ public class HomePanel : MonoBehaviour
                 {
                     Debug.LogError("APIRquest Error");
                 }
-            }, null);
+            });
         };
     }
 

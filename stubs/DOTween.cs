@@ -130,9 +130,9 @@ namespace DG.Tweening
             return new Tweener(target, target.localPosition, new Vector3(0, endValue, 0), duration, v => target.localPosition.y = v.y);
         }
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return new Tweener(target, target.localPosition, endValue, duration, v => target.localPosition = snapping ? new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z)) : v);
+            return new Tweener(target, target.localPosition, endValue, duration, v => target.localPosition = v);
         }
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
